@@ -1,0 +1,47 @@
+using Android.App;
+using Android.Content.PM;
+using Android.OS;
+using Android.Widget;
+using MvvmCross.Binding.Droid.BindingContext;
+using LorraVik.Core.ViewModels;
+using MvvmCross.Droid.Support.V7.AppCompat;
+using Android.Views;
+using LorraVik.Droid.Extensions;
+
+namespace LorraVik.Droid.Views
+{
+	[Activity(ScreenOrientation = ScreenOrientation.SensorPortrait, LaunchMode = LaunchMode.SingleTop)]
+    public class OtherGenderView : BaseView<OtherGenderViewModel>, IOtherGenderView
+    {
+        /// <summary>
+        /// Adds press tints to the back and next buttons; the view model drives the gender pickers
+        /// through IOtherGenderView.
+        /// </summary>
+        public void Init()
+        {
+			FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter("#66000000");
+			FindViewById(Resource.Id.btn_next).SetButtonEffectByFilter("#66000000");
+        }
+        protected override void OnViewModelSet()
+        {
+            base.OnViewModelSet();
+            SetContentView(Resource.Layout.view_other_gender);
+        }
+
+        /// <summary>
+        /// base.OnCreate sets view_other_gender first, so the buttons can be found.
+        /// </summary>
+        protected override void OnCreate(Bundle bundle){
+            base.OnCreate(bundle);
+            Init();
+		}
+
+        public void ShowSelectYourGender()
+        {
+        }
+
+        public void ShowSelectInterestedGender()
+        {
+        }
+    }
+}

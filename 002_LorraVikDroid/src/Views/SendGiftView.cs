@@ -1,0 +1,37 @@
+using Android.App;
+using Android.Content.PM;
+using Android.OS;
+using Android.Widget;
+using MvvmCross.Binding.Droid.BindingContext;
+using LorraVik.Core.ViewModels;
+using MvvmCross.Droid.Support.V7.AppCompat;
+using Android.Views;
+using LorraVik.Droid.Extensions;
+
+namespace LorraVik.Droid.Views
+{
+	[Activity(ScreenOrientation = ScreenOrientation.SensorPortrait, LaunchMode = LaunchMode.SingleTop)]
+    public class SendGiftView : BaseView<SendGiftViewModel>
+    {
+        /// <summary>
+        /// Only the back button gets a press tint; the rest of the screen is bound.
+        /// </summary>
+        public void Init()
+        {
+            FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter("#66000000");
+        }
+        protected override void OnViewModelSet()
+        {
+            base.OnViewModelSet();
+            SetContentView(Resource.Layout.view_send_gift);
+        }
+
+        /// <summary>
+        /// Init depends on the layout that base.OnCreate sets.
+        /// </summary>
+        protected override void OnCreate(Bundle bundle){
+            base.OnCreate(bundle);
+            Init();
+		}
+    }
+}

@@ -1,0 +1,39 @@
+using Android.App;
+using Android.Content.PM;
+using Android.OS;
+using Android.Widget;
+using MvvmCross.Binding.Droid.BindingContext;
+using LorraVik.Core.ViewModels;
+using MvvmCross.Droid.Support.V7.AppCompat;
+using Android.Graphics.Drawables;
+using Android.Views;
+using LorraVik.Droid.Extensions;
+
+namespace LorraVik.Droid.Views
+{
+	[Activity(ScreenOrientation = ScreenOrientation.SensorPortrait, LaunchMode = LaunchMode.SingleTop)]
+    public class SignUpStep2View : BaseView<SignUpStep2ViewModel>
+    {
+        /// <summary>
+        /// Tints the back and add buttons on press; both ids must be in view_signup_second.
+        /// </summary>
+        public void Init()
+        {
+			FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter("#66000000");
+			FindViewById(Resource.Id.btn_add).SetButtonEffectByFilter("#66000000");
+        }
+        protected override void OnViewModelSet()
+        {
+            base.OnViewModelSet();
+            SetContentView(Resource.Layout.view_signup_second);
+        }
+
+        /// <summary>
+        /// base.OnCreate inflates the layout before Init looks up the buttons.
+        /// </summary>
+        protected override void OnCreate(Bundle bundle){
+            base.OnCreate(bundle);
+            Init();
+		}
+    }
+}
