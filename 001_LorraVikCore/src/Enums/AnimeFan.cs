@@ -1,11 +1,12 @@
 namespace LorraVik.Core.Enums
 {
 	/// <summary>
-	/// Numbered from 1, so default(AnimeFan) is no member. Other has no explicit value and becomes
-	/// 8.
+	/// None is 0, the default; the others are numbered from 1. Other has no explicit value and
+	/// becomes 8.
 	/// </summary>
 	public enum AnimeFan
 	{
+		None = 0,
 		Cosplayer = 1,
 		Weaboo = 2,
 		Otaku = 3,

@@ -1,10 +1,11 @@
 namespace LorraVik.Core.Enums
 {
     /// <summary>
-    /// Numbered from 1: Female is 2, Other 3 and All 4. Zero is no member.
+    /// Unknown is 0 (not chosen yet); Male is 1, Female 2, Other 3 and All 4.
     /// </summary>
     public enum Gender
     {
+        Unknown = 0,
         Male=1,
         Female,
         Other,

@@ -5,7 +5,6 @@ using LorraVik.Core.Models;
 using Flurl;
 using Flurl.Http;
 using LorraVik.Core.ViewModels;
-using valnoVan.ApiClient.Services;
 
 namespace LorraVik.Core.Services
 {

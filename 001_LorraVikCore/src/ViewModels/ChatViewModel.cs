@@ -1,6 +1,5 @@
 using LorraVik.Core.Models;
 using LorraVik.Core.Services;
-using LorraVik.Core.Utils;
 using LorraVik.Core.ViewModels.Items;
 using LorraVik.Core.Messengers;
 using LorraVik.Core.Enums;
@@ -174,7 +173,7 @@ namespace LorraVik.Core.ViewModels
 			var userData = CrossSettings.Current.GetValueOrDefault<string>("UserData", null);
 
 			// Connect Socket
-			View.ConnectSocket("https://chat.example:3000", JsonConvert.SerializeObject(new{
+			View.ConnectSocket(AppConstants.ChatServerUrl, JsonConvert.SerializeObject(new{
 				UserData = userData,
 				SenderId = SenderId,
 				FullName = FullName
@@ -477,7 +476,7 @@ namespace LorraVik.Core.ViewModels
 				}
 
 				// Scroll to bottom
-				if (mPlatformService.OS == MyOS.Android)
+				if (mPlatformService.OS == OS.Android)
 				{
 					await Task.Delay(500);
 				}

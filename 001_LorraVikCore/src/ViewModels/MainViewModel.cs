@@ -10,7 +10,6 @@ using LorraVik.Core.Models;
 using System.Collections.ObjectModel;
 using LorraVik.Core.Messengers;
 using LorraVik.Core.ViewModels.Items;
-using LorraVik.Core.DataProvider.Services;
 using LorraVik.Core.Services;
 using Newtonsoft.Json;
 using LorraVik.Core.Enums;

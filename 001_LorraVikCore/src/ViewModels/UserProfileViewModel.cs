@@ -71,7 +71,7 @@ namespace LorraVik.Core.ViewModels
         {
             get
             {
-                if (Profile.TypeOfAnimeFan != TypeOfAnimeFan.None)
+                if (Profile.TypeOfAnimeFan != AnimeFan.None)
                     return Profile.TypeOfAnimeFan.ToString();
                 return string.Empty;
             }
@@ -149,7 +149,7 @@ namespace LorraVik.Core.ViewModels
         {
             get
             {
-                return Profile.TypeOfAnimeFan != TypeOfAnimeFan.None;
+                return Profile.TypeOfAnimeFan != AnimeFan.None;
             }
         }
 

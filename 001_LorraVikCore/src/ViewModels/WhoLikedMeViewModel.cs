@@ -2,7 +2,6 @@ using LorraVik.Core.Enums;
 using LorraVik.Core.Messengers;
 using LorraVik.Core.Models;
 using LorraVik.Core.Services;
-using LorraVik.Core.Utils;
 using LorraVik.Core.ViewModels.Items;
 using Flurl.Http;
 using MvvmCross.Core.ViewModels;

@@ -1,4 +1,5 @@
 using LorraVik.Core.Enums;
+using LorraVik.Core.Extensions;
 using MvvmCross.Core.ViewModels;
 using System;
 
@@ -13,7 +14,7 @@ namespace LorraVik.Core.ViewModels.Items
         public GiftItemViewModel(GiftType type) : base()
         {
             GiftType = type;
-            GiftName = GetNameFromType( type );
+            GiftName = type.GetNameGiftType();
             // Lower-cased enum name, e.g. SoupDumpling gives ".../soupdumpling.png". Renaming an
             // enum member changes the image requested.
             GiftUrl = "https://media.example/images/" + type.ToString().ToLower() + ".png";
@@ -61,44 +62,6 @@ namespace LorraVik.Core.ViewModels.Items
             {
                 mGiftUrl = value;
                 RaisePropertyChanged( () => GiftUrl );
-            }
-        }
-
-
-        /// <summary>
-        /// Display name for each type. Any unlisted value, including None, falls back to "Matcha
-        /// Roll", so new GiftType members need a case here.
-        /// </summary>
-        private string GetNameFromType( GiftType type )
-        {
-            switch( type )
-            {
-                case GiftType.MatchaRoll:
-                    return "Matcha Roll";
-                case GiftType.Heart:
-                    return "Heart";
-                case GiftType.SoupDumpling:
-                    return "Soup Dumpling";
-                case GiftType.RiceBall:
-                    return "Rice Ball";
-                case GiftType.Sushi:
-                    return "Sushi";
-                case GiftType.Ramen:
-                    return "Ramen";
-                case GiftType.Dango:
-                    return "Dango";
-                case GiftType.GrumpyCat:
-                    return "Grumpy Cat";
-                case GiftType.Pug:
-                    return "Pug";
-                case GiftType.Ferrari:
-                    return "Ferrari";
-                case GiftType.BallerBrick:
-                    return "Baller Brick";
-                case GiftType.Necklace:
-                    return "Necklace";
-                default:
-                    return "Matcha Roll";
             }
         }
     }
