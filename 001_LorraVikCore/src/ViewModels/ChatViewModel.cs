@@ -193,7 +193,7 @@ namespace LorraVik.Core.ViewModels
 		{
 			ShowViewModel<UserProfileViewModel>(new
 			{
-				Id = ReceiverId
+				characterid = ReceiverId
 			});
 		}
 

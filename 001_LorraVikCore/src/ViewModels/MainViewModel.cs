@@ -187,7 +187,7 @@ namespace LorraVik.Core.ViewModels
                         break;
                     case PushNotificationType.Chat:
                     case PushNotificationType.Gift:
-                        ShowViewModel<ChatViewModel>(new { userid = CachingService.NotificationData.CharacterId });
+                        ShowViewModel<ChatViewModel>(new { receiverid = CachingService.NotificationData.CharacterId });
                         break;
                 }
             }
@@ -281,7 +281,7 @@ namespace LorraVik.Core.ViewModels
             // Chat opens with the user on the top card; with an empty deck this does nothing.
             if (Users.Any())
             {
-                ShowViewModel<ChatViewModel>(new { userid = Users[0].User.Id });
+                ShowViewModel<ChatViewModel>(new { receiverid = Users[0].User.Id });
             }
         }
 
@@ -340,7 +340,7 @@ namespace LorraVik.Core.ViewModels
 
         private void UserItemClick(UserItemViewModel item)
         {
-            ShowViewModel<UserProfileViewModel>(new { userid = item.User.Id});
+            ShowViewModel<UserProfileViewModel>(new { characterid = item.User.Id});
         }
 
         private MvxCommand mLikeCommand;
@@ -610,7 +610,7 @@ namespace LorraVik.Core.ViewModels
                     break;
                 case PushNotificationType.Chat:
                 case PushNotificationType.Gift:
-                    ShowViewModel<ChatViewModel>(new { userid = data.Data.CharacterId });
+                    ShowViewModel<ChatViewModel>(new { receiverid = data.Data.CharacterId });
                     break;
             }
         }

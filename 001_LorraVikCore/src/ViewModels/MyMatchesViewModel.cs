@@ -74,7 +74,7 @@ namespace LorraVik.Core.ViewModels
 				item.IsNew = false;
 				mApiService.UpdateReadMatches (item.Matches.Id);
 			}
-			ShowViewModel<ChatViewModel> (new {id = item.Matches.Id});
+			ShowViewModel<ChatViewModel> (new {receiverid = item.Matches.Id});
 		}
 
 		public async Task GetData()

@@ -127,6 +127,8 @@ namespace LorraVik.Core.ViewModels
 
         private void Continue()
         {
+            mCachingService.SignUpRequest.Gender = YourGender;
+            mCachingService.SignUpRequest.InterestedInGender = InterestedGender;
             ShowViewModel<SignUpStep1ViewModel>();
         }
     }

@@ -207,7 +207,7 @@ namespace LorraVik.Core.ViewModels
         {
             // The property names are matched to SendGiftViewModel.Init's parameters (receiverid,
             // islike, isDislike), so renaming either side breaks the hand-off.
-            ShowViewModel<SendGiftViewModel>(new { receiverid = mCharacterId,islike = IsLikeSelected, isDisLike = IsDislikeSelected });
+            ShowViewModel<SendGiftViewModel>(new { receiverid = mCharacterId,islike = IsLikeSelected, isDislike = IsDislikeSelected });
         }
 
         #region MessageCommand
@@ -231,7 +231,7 @@ namespace LorraVik.Core.ViewModels
         private void SendAMessage()
         {
             // MvvmCross passes this to the chat screen as a parameter named userId.
-            ShowViewModel<ChatViewModel>( new { userId = mCharacterId } );
+            ShowViewModel<ChatViewModel>( new { receiverid = mCharacterId } );
         }
 
         #region PICKLIKECommand

@@ -118,7 +118,7 @@ namespace LorraVik.Core.ViewModels
 
 				ShowViewModel<UserProfileViewModel>(new
 				{
-					Id = item.User.Id
+					characterid = item.User.Id
 				});
 			}
 			else
