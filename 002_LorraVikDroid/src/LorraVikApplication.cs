@@ -15,6 +15,10 @@ using Android.Util;
 using MvvmCross.Platform;
 using LorraVik.Core;
 using LorraVik.Droid.Services;
+using LorraVik.Core.Messengers;
+using LorraVik.Core.Services;
+using LorraVik.Core.ViewModels;
+using MvvmCross.Plugins.Messenger;
 
 namespace LorraVik.Droid
 {
@@ -75,6 +79,13 @@ namespace LorraVik.Droid
             {
                 var mDroidService = Mvx.Resolve<IDroidService>();
                 var currentActivity = mDroidService.CurrentContext;
+                // Likes and matches bump the main screen's badges; other pushes leave them.
+                var data = JsonConvert.DeserializeObject<PushNotificationData>(JsonConvert.SerializeObject(notification.payload.additionalData));
+                if (data.Type == PushNotificationType.Like || data.Type == PushNotificationType.Matches)
+                {
+                    var actionType = data.Type == PushNotificationType.Like ? ViewModelActionType.UpdateLike : ViewModelActionType.UpdateMatches;
+                    Mvx.Resolve<IMvxMessenger>().Publish(new ViewModelActionMessage(currentActivity, new ViewModelAction { ActionType = actionType, ViewModelType = typeof(MainViewModel) }));
+                }
             }
             catch (Exception ex)
             {
@@ -86,12 +97,23 @@ namespace LorraVik.Droid
         static void HandleNotificationOpened(OSNotificationOpenedResult result)
         {
             var messageBody = result.notification.payload.additionalData;
-            PushNotificationData additionalData = new PushNotificationData();
+            PushNotificationData additionalData = JsonConvert.DeserializeObject<PushNotificationData>(JsonConvert.SerializeObject(messageBody));
 
             try
             {
                 var mDroidService = Mvx.Resolve<IDroidService>();
                 var currentActivity = mDroidService.CurrentContext;
+                // A running main screen routes it at once; otherwise MainViewModel.Init routes it
+                // when the main screen opens.
+                if (mDroidService.IsMainScreenRunning)
+                {
+                    Mvx.Resolve<IMvxMessenger>().Publish(new PushNotificationActionMessage(currentActivity, additionalData));
+                }
+                else
+                {
+                    CachingService.NotificationData = additionalData;
+                    CachingService.IsGotoFromPushNotification = true;
+                }
             }
             catch (Exception ex)
             {

@@ -61,6 +61,7 @@ namespace LorraVik.Droid
             Mvx.RegisterSingleton<ICachingService>(new CachingService());
             Mvx.RegisterSingleton<IPlatformService>(new PlatformService());
             Mvx.RegisterSingleton<IImageService>(new ImageService());
+            Mvx.RegisterSingleton<IInAppPurchaseService>(new InAppPurchaseService());
 
 
             return new App();

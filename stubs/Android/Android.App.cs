@@ -196,6 +196,8 @@ namespace Android.App
 			public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(text, -1, handler);
 			public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(text, -2, handler);
 			public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(text, -3, handler);
+			// Each item is pressed like a button; Which is its index.
+			public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { for (var i = 0; i < items.Length; i++) Button(items[i], i, handler); return this; }
 			Builder Button(string text, int which, EventHandler<DialogClickEventArgs> handler) { mDialog.mButtons.Add((text, which, handler)); return this; }
 			public AlertDialog Create() => mDialog;
 			public AlertDialog Show() { mDialog.Show(); return mDialog; }

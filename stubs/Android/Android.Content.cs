@@ -1,7 +1,7 @@
 // Stand-in for Mono.Android's Android.Content (Context, Intent, shared preferences kept in memory for
 // the life of the process), Android.Content.PM/Res, Android.Net, Android.OS, Android.Provider,
-// Android.Locations and the Java bindings (Java.Lang, Java.IO, Android.Runtime): only what the
-// LorraVik Droid app calls, written from its callers.
+// Android.Locations, Android.Database and the Java bindings (Java.Lang, Java.IO, Android.Runtime):
+// only what the LorraVik Droid app calls, written from its callers.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -58,6 +58,8 @@ namespace Android.Content
 	public class ContentResolver
 	{
 		public Stream OpenInputStream(Net.Uri uri) => File.Exists(uri.Path) ? File.OpenRead(uri.Path) : throw new Java.IO.FileNotFoundException(uri.Path);
+		// This phone has no content providers: its gallery answers file: Uris, which Android's resolver answers with null too.
+		public Database.ICursor Query(Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) => null;
 	}
 
 	public class Intent : Java.Lang.Object, IParcelable
@@ -189,7 +191,18 @@ namespace Android.Provider
 	public static class MediaStore
 	{
 		public const string ActionImageCapture = "android.media.action.IMAGE_CAPTURE", ExtraOutput = "output";
-		public static class Images { public static class Media { public static Net.Uri ExternalContentUri { get; } = Net.Uri.Parse("content://media/external/images/media"); } }
+		public static class Images { public static class Media { public static Net.Uri ExternalContentUri { get; } = Net.Uri.Parse("content://media/external/images/media");
+			public static class InterfaceConsts { public const string Data = "_data"; } } }
+	}
+}
+
+namespace Android.Database
+{
+	public interface ICursor : IDisposable
+	{
+		bool MoveToFirst();
+		int GetColumnIndexOrThrow(string columnName);
+		string GetString(int columnIndex);
 	}
 }
 

@@ -136,6 +136,8 @@ namespace LorraVik.Server
 					FullName = name,
 					Age = I(body, "Age"),
 					Gender = (Gender)I(body, "Gender"),
+					FavoriteAnimes = new List<string>(),
+					FavoriteCharacters = new List<string>(),
 					Avatars = new List<AvatarModel>()
 				}
 			};

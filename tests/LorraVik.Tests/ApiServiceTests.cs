@@ -27,6 +27,7 @@ namespace LorraVik.Tests
 		{
 			AppConstants.ApiBaseUrl = Server.ApiBaseUrl;
 			AppConstants.ChatServerUrl = Server.ChatUrl;
+			AppConstants.MediaUrl = Server.ImagesUrl;
 		}
 
 		public void Dispose () { }

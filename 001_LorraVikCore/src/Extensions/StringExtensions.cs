@@ -18,7 +18,7 @@ namespace LorraVik.Core.Extensions
 		/// </summary>
 		public static string GetAvatarFromFile (this string fileName)
 		{
-			return string.IsNullOrEmpty (fileName) ? string.Empty : "https://media.example/images/" + fileName;
+			return string.IsNullOrEmpty (fileName) ? string.Empty : AppConstants.MediaUrl + fileName;
 		}
 	}
 }

@@ -4,13 +4,10 @@ using Android.Content;
 using Android.Graphics;
 using Android.Runtime;
 using Android.Views;
-using LorraVik.Core.Common;
 using Android.Content.Res;
 using Android.Net;
 using Android.OS;
-using LorraVik.Core.Exceptions;
 using LorraVik.Core.ViewModels.Items;
-using LorraVik.Droid.Extensions.Drawables;
 using Gemslibe.Xamarin.Droid.UI.SwipeCards;
 
 using ImageLoader = UniversalImageLoader.Core.ImageLoader;
@@ -66,6 +63,10 @@ namespace LorraVik.Droid.Controls
             var photoImageView = convertView.FindViewById<ImageView>(Resource.Id.photo);
             var nameTextView = convertView.FindViewById<TextView>(Resource.Id.name);
             var distanceTextView = convertView.FindViewById<TextView>(Resource.Id.distance);
+
+            nameTextView.Text = userItemViewModel.User.FullName;
+            distanceTextView.Text = userItemViewModel.User.Distance == null ? string.Empty : string.Format("{0:0.00} miles away", userItemViewModel.User.Distance.Value);
+            ImageLoader.Instance.DisplayImage(userItemViewModel.AvatarUrl, photoImageView);
         }
 
         /// <summary>

@@ -8,7 +8,6 @@ using MvvmCross.Droid.Views;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Droid.Support.V7.AppCompat;
 using LorraVik.Core.Enums;
-using LorraVik.Core.ValueConverters;
 using LorraVik.Droid.Extensions;
 
 namespace LorraVik.Droid.Views

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
@@ -35,8 +36,8 @@ namespace LorraVik.Droid.Views
     {
         CardStack mCardStack;
         /// <summary>
-        /// Builds the swipe deck from the Users present at this moment. The collection handlers
-        /// below do not update the adapter, so users added later do not appear on cards.
+        /// Builds the swipe deck from the Users present at this moment; users loaded later reach
+        /// the cards through AddNextCard.
         /// </summary>
         public void Init()
         {
@@ -52,9 +53,8 @@ namespace LorraVik.Droid.Views
                 adapter.Add(user);
             }
 			adapter.ItemClick += (pos) => {
-				// The position refers to ViewModel.Users, so the adapter and the list must keep
-				// the same order.
-				ViewModel.UserItemClickCommand.Execute(ViewModel.Users[pos]);
+				// The position is the card's place in the adapter, which keeps swiped cards.
+				ViewModel.UserItemClickCommand.Execute((UserItemViewModel)adapter.GetItem(pos));
 			};
             mCardStack.Adapter = adapter;
 
@@ -121,16 +121,40 @@ namespace LorraVik.Droid.Views
             });
         }
 
+        /// <summary>
+        /// Puts the users that are not on cards yet onto the adapter. After a full reload the card
+        /// on top shows a user the view model no longer holds, so the deck starts over.
+        /// </summary>
         public void AddNextCard()
         {
+            RunOnUiThread(() =>
+            {
+                var adapter = mCardStack.Adapter;
+                var cards = Enumerable.Range(0, adapter.Count).Select(adapter.GetItem).ToList();
+                if (mCardStack.CurrentIndex < cards.Count && !ViewModel.Users.Contains(cards[mCardStack.CurrentIndex]))
+                {
+                    adapter.Clear();
+                    mCardStack.Adapter = adapter;
+                    cards.Clear();
+                }
+                foreach (var user in ViewModel.Users.Where(user => !cards.Contains(user)))
+                {
+                    adapter.Add(user);
+                }
+            });
         }
 
+        /// <summary>
+        /// Discards the top card; CardSwipeListener then runs the swipe command.
+        /// </summary>
         public void SwipeCard(bool isLeft)
         {
+            mCardStack.Discard(isLeft ? CardStack.SwipeLeft : CardStack.SwipeRight);
         }
 
         public void ShowPopup(string title, string content, PopupType type, string textButton, System.Action action)
         {
+            RunOnUiThread(() => new ImageDialog(this, Resource.Drawable.popup_image, title, content, textButton, action).Show());
         }
     }
 }

@@ -18,6 +18,7 @@ using Android.Content;
 using Java.IO;
 using MvvmCross.Plugins.File;
 using LorraVik.Droid.Extensions;
+using LorraVik.Droid.Views.Dialogs;
 
 namespace LorraVik.Droid.Views
 {
@@ -59,6 +60,7 @@ namespace LorraVik.Droid.Views
 
         public void ShowPopup(string title, string content, PopupType type, string textButton)
         {
+            RunOnUiThread(() => new ImageDialog(this, Resource.Drawable.popup_image, title, content, textButton, null).Show());
         }
     }
 }

@@ -1,8 +1,11 @@
+using System;
+using System.Linq;
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
 using Android.Widget;
 using MvvmCross.Binding.Droid.BindingContext;
+using LorraVik.Core.Enums;
 using LorraVik.Core.ViewModels;
 using MvvmCross.Droid.Support.V7.AppCompat;
 using Android.Views;
@@ -25,6 +28,7 @@ namespace LorraVik.Droid.Views
         protected override void OnViewModelSet()
         {
             base.OnViewModelSet();
+            ViewModel.View = this;
             SetContentView(Resource.Layout.view_other_gender);
         }
 
@@ -38,10 +42,24 @@ namespace LorraVik.Droid.Views
 
         public void ShowSelectYourGender()
         {
+            ShowSelectGender("Your gender", gender => ViewModel.YourGender = gender);
         }
 
         public void ShowSelectInterestedGender()
         {
+            ShowSelectGender("Interested in", gender => ViewModel.InterestedGender = gender);
+        }
+
+        /// <summary>
+        /// Lists ViewModel.Genders; the picked one goes to select.
+        /// </summary>
+        void ShowSelectGender(string title, Action<Gender> select)
+        {
+            var genders = ViewModel.Genders;
+            new AlertDialog.Builder(this)
+                .SetTitle(title)
+                .SetItems(genders.Select(gender => gender.ToString()).ToArray(), (sender, args) => select(genders[args.Which]))
+                .Show();
         }
     }
 }

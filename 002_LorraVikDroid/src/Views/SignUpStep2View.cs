@@ -12,7 +12,7 @@ using LorraVik.Droid.Extensions;
 namespace LorraVik.Droid.Views
 {
 	[Activity(ScreenOrientation = ScreenOrientation.SensorPortrait, LaunchMode = LaunchMode.SingleTop)]
-    public class SignUpStep2View : BaseView<SignUpStep2ViewModel>
+    public class SignUpStep2View : BaseView<SignUpStep2ViewModel>, ISignUpStep2View
     {
         /// <summary>
         /// Tints the back and add buttons on press; both ids must be in view_signup_second.
@@ -25,6 +25,7 @@ namespace LorraVik.Droid.Views
         protected override void OnViewModelSet()
         {
             base.OnViewModelSet();
+            ViewModel.View = this;
             SetContentView(Resource.Layout.view_signup_second);
         }
 
@@ -35,5 +36,13 @@ namespace LorraVik.Droid.Views
             base.OnCreate(bundle);
             Init();
 		}
+
+        public void HideKeyboard()
+        {
+            if (CurrentFocus != null)
+            {
+                this.HideKeyboardFromWindow(CurrentFocus.WindowToken);
+            }
+        }
     }
 }

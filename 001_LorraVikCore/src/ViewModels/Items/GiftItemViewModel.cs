@@ -17,7 +17,7 @@ namespace LorraVik.Core.ViewModels.Items
             GiftName = type.GetNameGiftType();
             // Lower-cased enum name, e.g. SoupDumpling gives ".../soupdumpling.png". Renaming an
             // enum member changes the image requested.
-            GiftUrl = "https://media.example/images/" + type.ToString().ToLower() + ".png";
+            GiftUrl = AppConstants.MediaUrl + type.ToString().ToLower() + ".png";
         }
 
         private GiftType mGiftType;

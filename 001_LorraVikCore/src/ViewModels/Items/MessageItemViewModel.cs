@@ -49,7 +49,7 @@ namespace LorraVik.Core.ViewModels.Items
             get
             {
                 // Builds the image address by appending Message.Text to the media base URL.
-                return string.Format( "{0}{1}", "https://media.example/images/", Message.Text );
+                return string.Format( "{0}{1}", AppConstants.MediaUrl, Message.Text );
             }
         }
 

@@ -54,7 +54,7 @@ namespace LorraVik.Core.ViewModels.Items
                 {
                     // Uses the lower-cased enum name, e.g. GrumpyCat gives ".../grumpycat.png".
                     // This is the same scheme as GiftItemViewModel.
-                    GiftUrl = "https://media.example/images/" + Matches.GiftType.ToString().ToLower() + ".png";
+                    GiftUrl = AppConstants.MediaUrl + Matches.GiftType.ToString().ToLower() + ".png";
                     HasGift = true;
                 }
             }
