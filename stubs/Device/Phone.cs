@@ -123,7 +123,7 @@ namespace LorraVik.Device
 			lock (mLines) return string.Join("\n", mLines.Skip(from));
 		}
 
-		// Until the main loop is idle, no progress dialog shows and no line came for 300 ms (at most 10 s).
+		// Until the main loop is idle, no progress dialog shows, no request is on its way and no line came for 300 ms (at most 10 s).
 		void Settle()
 		{
 			var end = DateTime.UtcNow.AddSeconds(10);
@@ -135,7 +135,7 @@ namespace LorraVik.Device
 				int now;
 				lock (mLines) now = mLines.Count;
 				if (now != count) { count = now; quiet = DateTime.UtcNow; }
-				else if (DateTime.UtcNow - quiet > TimeSpan.FromMilliseconds(300) && !AndroidDevice.Dialogs.Any(d => d is ProgressDialog)) return;
+				else if (DateTime.UtcNow - quiet > TimeSpan.FromMilliseconds(300) && !AndroidDevice.Dialogs.Any(d => d is ProgressDialog) && !ModernHttpClient.NativeMessageHandler.Busy) return;
 				Thread.Sleep(30);
 			}
 		}

@@ -49,6 +49,17 @@ namespace ModernHttpClient
 {
     public class NativeMessageHandler : HttpClientHandler
     {
+        static int sPending;
+
+        /// <summary>Whether a request is still on its way; the device waits for none before it reports the phone settled.</summary>
+        public static bool Busy => sPending > 0;
+
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, System.Threading.CancellationToken cancellationToken)
+        {
+            System.Threading.Interlocked.Increment(ref sPending);
+            try { return await base.SendAsync(request, cancellationToken); }
+            finally { System.Threading.Interlocked.Decrement(ref sPending); }
+        }
     }
 }
 

@@ -178,16 +178,30 @@ namespace LorraVik.Tests
 			Run ("tap-card");
 			Assert.Equal ("UserProfileView", Screen);
 			Run ("do GoBackCommand", "swipe right");
-			Assert.Equal (24, Vm<MainViewModel> ().SwipeCount);
+			Assert.Single (Vm<MainViewModel> ().Users);
 			Run ("do DislikeCommand");
-			Assert.Equal (23, Vm<MainViewModel> ().SwipeCount);
 			Assert.True (Vm<MainViewModel> ().IsEmpty);
 			var likers = aiko.Call (HttpMethod.Get, "character/received-likes").Concat (yui.Call (HttpMethod.Get, "character/received-likes"));
 			Assert.Single (likers);
+			// The refill races the like and dislike on their way, so the server's count shows on the next start.
+			Run ("restart", "wait 3500");
+			Assert.Equal ("23/25 swipes left", Vm<MainViewModel> ().SwipeCountStr);
 
 			Assert.Contains ("dialog: Please go premium!", Run ("do GetMoreSwipeCommand"));
 			Assert.Contains ("unpaid", Run ("press Start 7-Day Free Trial"));
 			Assert.False (Vm<MainViewModel> ().IsSubcription);
+		}
+
+		[Fact]
+		public void NoSwipesLeftIgnoresTheSwipe ()
+		{
+			var members = Enumerable.Range (0, 26).Select (i => new Partner (mPhone, "Mai" + i, 2, 1)).ToList ();
+			SignUp ("Kenji");
+			foreach (var member in members.Skip (1))
+				Assert.True (Mvx.Resolve<IAPIService> ().DislikeAction (member.Id).Result);
+			Run ("restart", "wait 3500", "swipe right");
+			Assert.Equal ((0, 1), (Vm<MainViewModel> ().SwipeCount, Vm<MainViewModel> ().Users.Count));
+			Assert.Empty (members[0].Call (HttpMethod.Get, "character/received-likes"));
 		}
 
 		[Fact]
@@ -257,6 +271,114 @@ namespace LorraVik.Tests
 			Assert.True (Vm<ChatViewModel> ().IsBlocked);
 			Run ("do ShowMenuCommand", "press UnBlock");
 			Assert.Equal ("MyMatchesView", Screen);
+		}
+
+		[Fact]
+		public void MyProfileLoadsEditsAndSaves ()
+		{
+			SignUp ("Kenji");
+			Run ("do MyProfileClickCommand");
+			var profile = Vm<MyProfileViewModel> ();
+			Assert.Equal (("Kenji", 25, 6), (profile.FullName, profile.Age, profile.Avatars.Count));
+			Run ("do AddASelfieCommand Avatars 1", "press Choose from Camera Roll", "pick " + Photo);
+			Assert.Equal (2, profile.Avatars.Count (a => a.HasAvatar));
+			Run ("do RemoveAvatarCommand Avatars 1", "do EditFullNameCommand", "set FullName Kenji Sato", "do AddAnotherFavoriteAnimeCommand");
+			Assert.True (profile.EnableFullName);
+			Assert.Contains ("Do you want to save", Run ("do GoBackCommand"));
+			Run ("press No, don't save", "do MyProfileClickCommand");
+			Assert.Contains ("Nicely done! You saved your profile.", Run ("set FullName Kenji Sato", "do SaveCommand"));
+			Run ("press Got It");
+			Assert.Equal ("MainView", Screen);
+			Assert.Equal ("Kenji Sato", Mvx.Resolve<IAPIService> ().GetProfile ().Result.FullName);
+		}
+
+		[Fact]
+		public void SettingsCheckPasswordsSaveAndLogOut ()
+		{
+			SignUp ("Kenji");
+			Run ("do MyProfileClickCommand", "do MoreSettingsCommand", "set Password secret2", "set ConfirmPassword secret3");
+			Assert.Contains ("You passwords do not match.", Run ("do SaveCommand"));
+			var email = "kenji" + Guid.NewGuid ().ToString ("N") + "@mail.com";
+			Assert.Contains ("email: ", Run ("press Got It", "do ContactSupportCommand"));
+			Run ("set ConfirmPassword secret2", "set Email " + email);
+			Assert.Contains ("Your settings have been saved.", Run ("do SaveCommand"));
+			Assert.Equal (email, Mvx.Resolve<ICachingService> ().UserProfile.Email);
+			Run ("press Got It", "do MoreSettingsCommand", "do LogoutCommand");
+			Assert.Equal ("LandingView", Screen);
+			Assert.Contains ("app closed", Run ("back"));
+			Run ("restart", "wait 3500");
+			Assert.Equal ("LandingView", Screen);
+		}
+
+		[Fact]
+		public void DiscoverySettingsAskToSaveAndReloadTheFeed ()
+		{
+			new Partner (mPhone, "Sam", 3, 4);
+			SignUp ("Kenji");
+			Assert.Empty (Vm<MainViewModel> ().Users);
+			Run ("do GotoDiscoverySettingsCommand");
+			Assert.Equal ((0, LorraVik.Core.Enums.Gender.Female), (Vm<DiscoverySettingsViewModel> ().Distance, Vm<DiscoverySettingsViewModel> ().Gender));
+			Run ("set Gender All");
+			Assert.Contains ("Do you want to save", Run ("do GoBackCommand"));
+			Run ("press Yes");
+			Assert.Equal ("MainView", Screen);
+			Assert.Single (Vm<MainViewModel> ().Users);
+		}
+
+		[Fact]
+		public void AnExpiredSessionLeadsBackToLanding ()
+		{
+			SignUp ("Kenji");
+			Plugin.Settings.CrossSettings.Current.AddOrUpdateValue ("UserData", "expired-token");
+			Run ("do MyMatchesClickCommand");
+			Assert.Equal ("LandingView", Screen);
+			Assert.Null (Plugin.Settings.CrossSettings.Current.GetValueOrDefault<string> ("UserData", null));
+		}
+
+		[Fact]
+		public void PushNotificationsBumpBadgesAndRoute ()
+		{
+			var aiko = new Partner (mPhone, "Aiko", 2, 1);
+			SignUp ("Kenji");
+			Run ("push-receive Like " + aiko.Id, "push-receive Matches " + aiko.Id);
+			Assert.Equal ((1, 1), (Vm<MainViewModel> ().CountLikeNotify, Vm<MainViewModel> ().CountMatchesNotify));
+			Run ("do WhoLikedMeClickCommand", "do GoBackCommand", "do MyMatchesClickCommand", "do GoBackCommand");
+			Assert.Equal ((false, false), (Vm<MainViewModel> ().HasLikeNotify, Vm<MainViewModel> ().HasMatchesNotify));
+			Run ("push-open Matches " + aiko.Id);
+			Assert.Equal ("MyMatchesView", Screen);
+
+			Assert.Contains ("app closed", Run ("do GoBackCommand", "restart", "wait 3500", "back"));
+			Run ("push-open Chat " + aiko.Id, "wait 3500");
+			Assert.Equal ("ChatView", Screen);
+			Assert.Equal (aiko.Id, Vm<ChatViewModel> ().ReceiverId);
+		}
+
+		[Fact]
+		public void OfflineShowsAToastAndSendsNothing ()
+		{
+			Run ("wait 3500", "do GotoSignInCommand", "set Email nobody@mail.com", "set Password secret1", "offline");
+			Assert.Contains ("toast: " + LorraVik.Core.AppConstants.NotInternetConnectionMessage, Run ("do SubmitCommand"));
+			Assert.Equal ("SignInView", Screen);
+		}
+
+		[Fact]
+		public void HelpersKeepCachedDataNotificationsAndConvertedValues ()
+		{
+			Run ("wait 3500");
+			var caching = Mvx.Resolve<ICachingService> ();
+			caching.Save (new LorraVik.Core.Models.Location { Latitude = 10.5, Longtitude = 106.7 });
+			Assert.Equal (106.7, caching.Retrieve<LorraVik.Core.Models.Location> ().Longtitude);
+			caching.Save<LorraVik.Core.Models.Location> (null);
+			Assert.Null (caching.Retrieve<LorraVik.Core.Models.Location> ());
+
+			var context = Android.App.Application.Context;
+			Assert.True (LorraVik.Droid.Extensions.NotificationUtils.AddNotification (context, "chat-1", 7));
+			Assert.False (LorraVik.Droid.Extensions.NotificationUtils.AddNotification (context, "chat-1", 7));
+			LorraVik.Droid.Extensions.NotificationUtils.CancelNotifications (context, "chat-1");
+			Assert.True (LorraVik.Droid.Extensions.NotificationUtils.AddNotification (context, "chat-1", 7));
+
+			var converter = (MvvmCross.Platform.Converters.IMvxValueConverter)new LorraVik.Droid.Converters.BoolReverseConverter ();
+			Assert.Equal (false, converter.Convert (true, typeof (bool), null, System.Globalization.CultureInfo.InvariantCulture));
 		}
 
 		static void Send (ClientWebSocket socket, object message) =>
