@@ -230,7 +230,7 @@ namespace LorraVik.Core.ViewModels
 
         private void SendAMessage()
         {
-            // MvvmCross passes this to the chat screen as a parameter named userId.
+            // MvvmCross passes this to the chat screen as its receiverid parameter.
             ShowViewModel<ChatViewModel>( new { receiverid = mCharacterId } );
         }
 
