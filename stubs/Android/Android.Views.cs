@@ -335,7 +335,30 @@ namespace Android.Widget
 	public class RelativeLayout : ViewGroup { public RelativeLayout(Context context, IAttributeSet attrs = null) : base(context, attrs) { } }
 	public class FrameLayout : ViewGroup { public FrameLayout(Context context, IAttributeSet attrs = null) : base(context, attrs) { } }
 	public class ScrollView : FrameLayout { public ScrollView(Context context, IAttributeSet attrs = null) : base(context, attrs) { } }
-	public class ListView : ViewGroup { public ListView(Context context, IAttributeSet attrs = null) : base(context, attrs) { } }
+	public class ListView : AbsListView { public ListView(Context context, IAttributeSet attrs = null) : base(context, attrs) { } }
+
+	// Holds no items (bindings are not evaluated): only the first visible position, which a scroll moves.
+	public class AbsListView : ViewGroup
+	{
+		public AbsListView(Context context, IAttributeSet attrs = null) : base(context, attrs) { }
+
+		public int FirstVisiblePosition { get; private set; }
+		public event EventHandler<ScrollEventArgs> Scroll;
+
+		// Scrolls this item to the top of the list and tells the Scroll listeners, as a scroll does.
+		public void SetSelection(int position)
+		{
+			if (position < 0) return;
+			FirstVisiblePosition = position;
+			Scroll?.Invoke(this, new ScrollEventArgs(position));
+		}
+
+		public class ScrollEventArgs : EventArgs
+		{
+			public ScrollEventArgs(int firstVisibleItem) { FirstVisibleItem = firstVisibleItem; }
+			public int FirstVisibleItem { get; }
+		}
+	}
 
 	public abstract class BaseAdapter : Java.Lang.Object
 	{

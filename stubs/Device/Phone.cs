@@ -117,6 +117,8 @@ namespace LorraVik.Device
 				case "offline": case "online": mOffline = words[0] == "offline"; AndroidDevice.Invoke(ApplyNetwork); break;
 				case "swipe": Cards(c => c.PerformSwipe(rest == "left" ? CardStack.SwipeLeft : CardStack.SwipeRight, 2000f)); break;
 				case "tap-card": Cards(c => c.PerformTap()); break;
+				case "scroll-top": AndroidDevice.Invoke(() => (AndroidDevice.Walk(AndroidDevice.Current?.ContentView).OfType<Android.Widget.AbsListView>().FirstOrDefault()
+					?? throw new InvalidOperationException("no list on this screen")).SetSelection(0)); break;
 				default: throw new ArgumentException("unknown command " + words[0]);
 			}
 			Settle();
@@ -194,7 +196,7 @@ namespace LorraVik.Device
 		void Cards(Action<CardStack> action) => AndroidDevice.Invoke(() =>
 			action(AndroidDevice.Walk(AndroidDevice.Current?.ContentView).OfType<CardStack>().FirstOrDefault() ?? throw new InvalidOperationException("no cards on this screen")));
 
-		// The screen and its view model's values: simple values, collections as count and first items, no commands.
+		// The screen and its view model's values: simple values, collections as count and items (objects an item a line), no commands.
 		void ShowScreen()
 		{
 			var vm = CurrentViewModel();
@@ -215,8 +217,11 @@ namespace LorraVik.Device
 			if (value is Array array && array.GetType().GetElementType().IsPrimitive) return array.GetType().GetElementType().Name + "[" + array.Length + "]";
 			if (!(value is IEnumerable list)) return Key(value);
 			var items = list.Cast<object>().ToList();
-			return items.Count + " [" + string.Join(", ", items.Take(3).Select(Key)) + (items.Count > 3 ? ", …]" : "]");
+			return items.Count + (items.All(Simple) ? " [" + string.Join(", ", items.Select(Key)) + "]"
+				: string.Concat(items.Select((item, i) => "\n    " + i + ": " + Key(item))));
 		}
+
+		static bool Simple(object value) => value == null || value.GetType().IsPrimitive || value.GetType().IsEnum || value is string || value is decimal || value is DateTime;
 
 		static readonly string[] sKeys = { "Name", "FullName", "Title", "Text", "Message", "Value", "Id", "UserId", "Email" };
 
@@ -225,12 +230,11 @@ namespace LorraVik.Device
 		{
 			if (value == null) return "null";
 			var type = value.GetType();
-			if (type.IsPrimitive || type.IsEnum || value is string || value is decimal || value is DateTime)
-				return Convert.ToString(value, CultureInfo.InvariantCulture);
+			if (Simple(value)) return Convert.ToString(value, CultureInfo.InvariantCulture);
 			var text = value.ToString();
 			if (text != type.ToString()) return text;
 			var key = sKeys.Select(k => type.GetProperty(k)).FirstOrDefault(p => p != null) ?? type.GetProperties().FirstOrDefault(p => p.PropertyType == typeof(string));
-			return key == null ? type.Name : type.Name + " " + key.Name + "=" + key.GetValue(value);
+			return key == null ? type.Name : type.Name + " " + key.Name + "=" + Key(key.GetValue(value));
 		}
 
 		public void Dispose()

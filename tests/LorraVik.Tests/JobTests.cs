@@ -13,6 +13,7 @@ using MvvmCross.Platform;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SkiaSharp;
+using AndroidStandIn;
 using Xunit;
 
 namespace LorraVik.Tests
@@ -255,12 +256,28 @@ namespace LorraVik.Tests
 			var aiko = new Partner (mPhone, "Aiko", 2, 1);
 			SignUp ("Kenji");
 			aiko.Like (MyId);
-			Run ("swipe right", "do MyMatchesClickCommand", "do MyMatchItemClickCommand MyMatches 0", "set TextMessage Hello Aiko", "do SendMessageCommand");
-			Assert.True (SpinWait.SpinUntil (() => aiko.Call (HttpMethod.Get, "messages?senderid=" + aiko.Id + "&receiverid=" + MyId).Any (), 5000));
+			Run ("swipe right");
 
 			using (var socket = new ClientWebSocket ()) {
 				socket.ConnectAsync (new Uri (mPhone.Server.ChatUrl), CancellationToken.None).Wait ();
 				Send (socket, new { UserData = aiko.Call (HttpMethod.Get, "auth/renew-token")["token"], SenderId = aiko.Id, FullName = "Aiko" });
+				for (var i = 1; i <= 25; i++)
+					Send (socket, new { SenderId = aiko.Id, ReceiverId = MyId, Text = "Line " + i, IsImage = false });
+				Assert.True (SpinWait.SpinUntil (() => (string)aiko.Call (HttpMethod.Get, "messages?senderid=" + aiko.Id + "&receiverid=" + MyId).Last ()["text"] == "Line 25", 5000));
+
+				// The latest page of 20 shows with the list on its last message; reaching the top loads the 5 older ones above, once.
+				Run ("do MyMatchesClickCommand", "do MyMatchItemClickCommand MyMatches 0");
+				var texts = new Func<string[]> (() => Vm<ChatViewModel> ().Messages.Select (m => m.Message.Text).ToArray ());
+				Assert.Equal (Enumerable.Range (6, 20).Select (i => "Line " + i), texts ());
+				var list = AndroidDevice.Invoke (() => AndroidDevice.Walk (AndroidDevice.Current.ContentView).OfType<Android.Widget.AbsListView> ().Single ());
+				Assert.True (AndroidDevice.WaitFor (() => list.FirstVisiblePosition == 19));
+				Run ("scroll-top");
+				Assert.Equal (Enumerable.Range (1, 25).Select (i => "Line " + i), texts ());
+				Run ("scroll-top");
+				Assert.Equal (25, texts ().Length);
+
+				Run ("set TextMessage Hello Aiko", "do SendMessageCommand");
+				Assert.True (SpinWait.SpinUntil (() => (string)aiko.Call (HttpMethod.Get, "messages?senderid=" + aiko.Id + "&receiverid=" + MyId).Last ()["text"] == "Hello Aiko", 5000));
 				Send (socket, new { SenderId = aiko.Id, ReceiverId = MyId, Text = "Hi Kenji", IsImage = false });
 				Assert.True (SpinWait.SpinUntil (() => Vm<ChatViewModel> ().Messages.Any (m => m.Message.Text == "Hi Kenji"), 5000));
 			}

@@ -42,6 +42,12 @@ namespace LorraVik.Droid.Views
 			btn.SetButtonEffectByFilter("#66000000");
 
 			btn.Click += (sender, args) => ViewModel.ShowMenuCommand.Execute();
+
+			// Reaching the top of the list loads the older messages.
+			FindViewById<ListView>(Resource.Id.list).Scroll += (sender, args) =>
+			{
+				if (args.FirstVisibleItem == 0) ViewModel.GetMoreMessages();
+			};
         }
         protected override void OnViewModelSet()
         {
@@ -139,11 +145,9 @@ namespace LorraVik.Droid.Views
             }
         }
 
-        /// <summary>
-        /// Left empty: the list of the Android stand-in (stubs/Android) has no scroll position.
-        /// </summary>
         public void ScrollToBottom()
         {
+            RunOnUiThread(() => FindViewById<ListView>(Resource.Id.list).SetSelection(ViewModel.Messages.Count - 1));
         }
 
         public void ShowFeatureOption(string reportText, string blockText, Action reportAction, Action blockAction)
