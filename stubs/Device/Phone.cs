@@ -1,7 +1,7 @@
 // Stand-in for the phone (the device): starts the backend stand-in on a free port of 127.0.0.1, points the
 // app at it, starts the LorraVik Droid app on the Android stand-ins (AndroidDevice) and does the user's part:
-// typing into bound fields (set), tapping bound buttons and list items (do), dialogs, pictures, back, pushes,
-// the network and the swipe cards. Program drives it from standard input; tests use it in-process.
+// typing into bound fields (set), tapping bound buttons and list items (do), both also inside a list item,
+// dialogs, pictures, back, pushes, the network and the swipe cards. Program drives it from standard input; tests use it in-process.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -106,8 +106,8 @@ namespace LorraVik.Device
 			{
 				case null: case "quit": break;
 				case "screen": AndroidDevice.Invoke(ShowScreen); break;
-				case "set": Set(args[0], rest.Substring(args[0].Length).Trim()); break;
-				case "do": Do(args[0], args.Length > 2 ? args[1] : null, args.Length > 2 ? int.Parse(args[2]) : -1); break;
+				case "set": Set(rest, args); break;
+				case "do": Do(args); break;
 				case "press": if (!AndroidDevice.Press(rest)) throw new ArgumentException("no button " + rest); break;
 				case "pick": if (!AndroidDevice.Pick(rest)) throw new ArgumentException("nothing asks for a picture"); break;
 				case "back": AndroidDevice.Back(); break;
@@ -158,21 +158,34 @@ namespace LorraVik.Device
 			}
 		}
 
-		void Set(string name, string text) => AndroidDevice.Invoke(() =>
+		// The screen's view model, or, where the words start "<ListProperty> <index>", that item of its list (skip: 2).
+		object Target(string[] args, out int skip)
 		{
 			var vm = CurrentViewModel();
-			var property = Property(vm, name);
+			skip = 0;
+			if (args.Length < 3 || !int.TryParse(args[1], out var index) || !(Property(vm, args[0]).GetValue(vm) is IEnumerable list) || list is string) return vm;
+			skip = 2;
+			return list.Cast<object>().ElementAt(index);
+		}
+
+		void Set(string rest, string[] args) => AndroidDevice.Invoke(() =>
+		{
+			var vm = Target(args, out var skip);
+			var property = Property(vm, args[skip]);
+			var words = rest.Split((char[])null, skip + 2, StringSplitOptions.RemoveEmptyEntries);
+			var text = words.Length > skip + 1 ? words[skip + 1].Trim() : "";
 			var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
 			var value = type == typeof(string) ? text : text.Length == 0 ? null
 				: type.IsEnum ? Enum.Parse(type, text, true) : Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
 			AsApp(() => property.SetValue(vm, value));
 		});
 
-		void Do(string name, string list, int index) => AndroidDevice.Invoke(() =>
+		void Do(string[] args) => AndroidDevice.Invoke(() =>
 		{
-			var vm = CurrentViewModel();
+			var vm = Target(args, out var skip);
+			var name = args[skip];
 			var command = Property(vm, name).GetValue(vm) as ICommand ?? throw new ArgumentException(name + " is no command");
-			var item = list == null ? null : ((IEnumerable)Property(vm, list).GetValue(vm)).Cast<object>().ElementAt(index);
+			var item = skip > 0 || args.Length < 3 ? null : ((IEnumerable)Property(vm, args[1]).GetValue(vm)).Cast<object>().ElementAt(int.Parse(args[2]));
 			if (command.CanExecute(item)) AsApp(() => command.Execute(item));
 			else Emit("disabled: " + name);
 		});

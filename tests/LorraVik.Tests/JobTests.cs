@@ -297,16 +297,19 @@ namespace LorraVik.Tests
 			Run ("do MyProfileClickCommand");
 			var profile = Vm<MyProfileViewModel> ();
 			Assert.Equal (("Kenji", 25, 6), (profile.FullName, profile.Age, profile.Avatars.Count));
-			Run ("do AddASelfieCommand Avatars 1", "press Choose from Camera Roll", "pick " + Photo);
-			Assert.Equal (2, profile.Avatars.Count (a => a.HasAvatar));
-			Run ("do RemoveAvatarCommand Avatars 1", "do EditFullNameCommand", "set FullName Kenji Sato", "do AddAnotherFavoriteAnimeCommand");
+			Run ("do EditFullNameCommand", "set FullName Kenji Sato");
 			Assert.True (profile.EnableFullName);
 			Assert.Contains ("Do you want to save", Run ("do GoBackCommand"));
-			Run ("press No, don't save", "do MyProfileClickCommand");
-			Assert.Contains ("Nicely done! You saved your profile.", Run ("set FullName Kenji Sato", "do SaveCommand"));
+			Run ("press No, don't save", "do MyProfileClickCommand", "do AddASelfieCommand Avatars 1", "press Choose from Camera Roll", "pick " + Photo);
+			Assert.Equal (2, Vm<MyProfileViewModel> ().Avatars.Count (a => a.HasAvatar));
+			var selfie = Vm<MyProfileViewModel> ().Avatars[1].Avatar.Url;
+			Run ("do AddAnotherFavoriteAnimeCommand", "set FavoriteAnimes 0 Value Naruto", "do AddAnotherFavoriteCharacterCommand", "set FavoriteCharacters 0 Value Sakura");
+			Assert.Contains ("Do you want remove this image?", Run ("do Avatars 0 DeleteCommand"));
+			Assert.Contains ("Nicely done! You saved your profile.", Run ("press Yes", "set FullName Kenji Sato", "do SaveCommand"));
 			Run ("press Got It");
 			Assert.Equal ("MainView", Screen);
-			Assert.Equal ("Kenji Sato", Mvx.Resolve<IAPIService> ().GetProfile ().Result.FullName);
+			var saved = Mvx.Resolve<IAPIService> ().GetProfile ().Result;
+			Assert.Equal (("Kenji Sato", "Naruto", "Sakura", selfie), (saved.FullName, saved.FavoriteAnimes.Single (), saved.FavoriteCharacters.Single (), saved.Avatars.Single ().Url));
 		}
 
 		[Fact]
