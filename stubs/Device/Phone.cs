@@ -1,7 +1,8 @@
 // Stand-in for the phone (the device): starts the backend stand-in on a free port of 127.0.0.1, points the
 // app at it, starts the LorraVik Droid app on the Android stand-ins (AndroidDevice) and does the user's part:
 // typing into bound fields (set), tapping bound buttons and list items (do), both also inside a list item,
-// dialogs, pictures, back, pushes, the network and the swipe cards. Program drives it from standard input; tests use it in-process.
+// dialogs, pictures, back, pushes, the network, the swipe cards and the lists. Program drives it from
+// standard input; tests use it in-process.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -115,10 +116,9 @@ namespace LorraVik.Device
 				case "restart": AndroidDevice.Stop(); Launch(); break;
 				case "wait": Thread.Sleep(int.Parse(rest)); break;
 				case "offline": case "online": mOffline = words[0] == "offline"; AndroidDevice.Invoke(ApplyNetwork); break;
-				case "swipe": Cards(c => c.PerformSwipe(rest == "left" ? CardStack.SwipeLeft : CardStack.SwipeRight, 2000f)); break;
-				case "tap-card": Cards(c => c.PerformTap()); break;
-				case "scroll-top": AndroidDevice.Invoke(() => (AndroidDevice.Walk(AndroidDevice.Current?.ContentView).OfType<Android.Widget.AbsListView>().FirstOrDefault()
-					?? throw new InvalidOperationException("no list on this screen")).SetSelection(0)); break;
+				case "swipe": On<CardStack>(c => c.PerformSwipe(rest == "left" ? CardStack.SwipeLeft : CardStack.SwipeRight, 2000f)); break;
+				case "tap-card": On<CardStack>(c => c.PerformTap()); break;
+				case "scroll-top": On<Android.Widget.AbsListView>(l => l.SetSelection(0)); break;
 				default: throw new ArgumentException("unknown command " + words[0]);
 			}
 			Settle();
@@ -206,8 +206,9 @@ namespace LorraVik.Device
 			}
 		}
 
-		void Cards(Action<CardStack> action) => AndroidDevice.Invoke(() =>
-			action(AndroidDevice.Walk(AndroidDevice.Current?.ContentView).OfType<CardStack>().FirstOrDefault() ?? throw new InvalidOperationException("no cards on this screen")));
+		// The user's finger on the first view of this kind on the screen (the cards, a list).
+		void On<T>(Action<T> action) where T : Android.Views.View => AndroidDevice.Invoke(() =>
+			action(AndroidDevice.Walk(AndroidDevice.Current?.ContentView).OfType<T>().FirstOrDefault() ?? throw new InvalidOperationException("no " + typeof(T).Name + " on this screen")));
 
 		// The screen and its view model's values: simple values, collections as count and items (objects an item a line), no commands.
 		void ShowScreen()
