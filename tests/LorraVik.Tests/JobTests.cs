@@ -263,7 +263,7 @@ namespace LorraVik.Tests
 				Send (socket, new { UserData = aiko.Call (HttpMethod.Get, "auth/renew-token")["token"], SenderId = aiko.Id, FullName = "Aiko" });
 				for (var i = 1; i <= 25; i++)
 					Send (socket, new { SenderId = aiko.Id, ReceiverId = MyId, Text = "Line " + i, IsImage = false });
-				Assert.True (SpinWait.SpinUntil (() => (string)aiko.Call (HttpMethod.Get, "messages?senderid=" + aiko.Id + "&receiverid=" + MyId).Last ()["text"] == "Line 25", 5000));
+				Assert.True (SpinWait.SpinUntil (() => (string)aiko.Call (HttpMethod.Get, "messages?senderid=" + aiko.Id + "&receiverid=" + MyId).LastOrDefault ()?["text"] == "Line 25", 5000));
 
 				// The latest page of 20 shows with the list on its last message; reaching the top loads the 5 older ones above, once.
 				Run ("do MyMatchesClickCommand", "do MyMatchItemClickCommand MyMatches 0");
