@@ -61,7 +61,7 @@ namespace LorraVik.Droid.Extensions
             default:
                 {
                     tf = Typeface.CreateFromAsset(context.Assets, "fonts/ProximaNova-Regular.otf");
-                    mTypefaces.Add(TextRegular, tf);
+                    mTypefaces[TextRegular] = tf;
                     break;
                 }
             }
