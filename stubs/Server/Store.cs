@@ -89,7 +89,7 @@ namespace LorraVik.Server
 		}
 
 		/// <summary>
-		/// A new token; earlier ones stay valid until their own expiry (APIService sends the old one right after renewing).
+		/// A new token; earlier ones stay valid until their own expiry.
 		/// </summary>
 		public UserData Issue(Member member)
 		{

@@ -212,6 +212,11 @@ namespace LorraVik.Tests
 			SignUp ("Kenji");
 			Run ("tap-card", "do SendLikeCommand");
 			Assert.True (Vm<UserProfileViewModel> ().IsLikeSelected);
+			var profile = Vm<UserProfileViewModel> ();
+			var changed = new System.Collections.Concurrent.ConcurrentQueue<string> ();
+			profile.PropertyChanged += (sender, e) => changed.Enqueue (e.PropertyName);
+			AndroidDevice.Invoke (() => profile.GetData (aiko.Id));
+			Assert.True (AndroidDevice.WaitFor (() => changed.Contains ("HasFavoriteAnime")));
 			Run ("do SendAGiftCommand");
 			Assert.Equal ("SendGiftView", Screen);
 			Assert.Equal (12, Vm<SendGiftViewModel> ().Gifts.Count);
@@ -321,6 +326,11 @@ namespace LorraVik.Tests
 			var email = "kenji" + Guid.NewGuid ().ToString ("N") + "@mail.com";
 			Assert.Contains ("email: ", Run ("press Got It", "do ContactSupportCommand"));
 			Run ("set ConfirmPassword secret2", "set Email " + email);
+			Assert.Contains ("Your settings have been saved.", Run ("do SaveCommand"));
+			Assert.Equal (email, Mvx.Resolve<ICachingService> ().UserProfile.Email);
+			// A failed e-mail change is not sent again with a later password change.
+			Run ("press Got It", "do MoreSettingsCommand", "set Email new" + email, "offline", "do SaveCommand", "online");
+			Run ("set Email " + email, "set Password secret3", "set ConfirmPassword secret3");
 			Assert.Contains ("Your settings have been saved.", Run ("do SaveCommand"));
 			Assert.Equal (email, Mvx.Resolve<ICachingService> ().UserProfile.Email);
 			Run ("press Got It", "do MoreSettingsCommand", "do LogoutCommand");

@@ -54,20 +54,23 @@ namespace LorraVik.Core.Services
                 var expDate = CrossSettings.Current.GetValueOrDefault("UserExp", default(DateTime));
                 // Renews when the stored expiry is less than one day away or already past. When
                 // "UserExp" was never stored, the default is DateTime.MinValue, which always
-                // compares as earlier, so a renewal is tried on every authenticated call. Example:
+                // compares as earlier, so a renewal is tried on every authenticated call with a
+                // stored token. Example:
                 // an expiry at 10:00 tomorrow with the clock at 11:00 today is within the day, so
                 // it renews.
-                if (expDate.CompareTo(DateTime.Now.AddDays(1)) <= 0)
+                if (!string.IsNullOrEmpty(token) && expDate.CompareTo(DateTime.Now.AddDays(1)) <= 0)
                 {
                     try
                     {
                         //renew token exp date
                         var userData = await APIUrls.RenewToken.WithOAuthBearerToken(token).GetJsonAsync<ApiResponse<UserData>>();
                         // Settings are written only for a successful response that carries data.
-                        // Otherwise the stored token and expiry stay as they were.
+                        // Otherwise the stored token and expiry stay as they were. The request below
+                        // sends the renewed token.
                         if (userData != null && userData.IsSuccess && userData.Data != null)
                         {
                             CrossSettings.Current.AddOrUpdateValue("UserData", userData.Data.Token);
+                            token = userData.Data.Token;
                             // Exp is read as a tick count. The resulting DateTime has Unspecified
                             // kind, which ToLocalTime treats as UTC, so a value of 00:00 UTC is
                             // stored as 07:00 on a UTC+7 device.
@@ -151,7 +154,7 @@ namespace LorraVik.Core.Services
                 var token = CrossSettings.Current.GetValueOrDefault("UserData", null);
                 var expDate = CrossSettings.Current.GetValueOrDefault("UserExp", default(DateTime));
                 // Same one-day renewal window as Get; a missing expiry always triggers renewal.
-                if (expDate.CompareTo(DateTime.Now.AddDays(1)) <= 0)
+                if (!string.IsNullOrEmpty(token) && expDate.CompareTo(DateTime.Now.AddDays(1)) <= 0)
                 {
                     try
                     {
@@ -160,6 +163,7 @@ namespace LorraVik.Core.Services
                         if (userData != null && userData.IsSuccess && userData.Data != null)
                         {
                             CrossSettings.Current.AddOrUpdateValue("UserData", userData.Data.Token);
+                            token = userData.Data.Token;
                             // Exp ticks are treated as UTC and stored in local time, as in Get.
                             CrossSettings.Current.AddOrUpdateValue("UserExp", new DateTime(userData.Data.Exp).ToLocalTime());
                         }
@@ -235,7 +239,7 @@ namespace LorraVik.Core.Services
                 var token = CrossSettings.Current.GetValueOrDefault("UserData", null);
                 var expDate = CrossSettings.Current.GetValueOrDefault("UserExp", default(DateTime));
                 // Same one-day renewal window as Get.
-                if (expDate.CompareTo(DateTime.Now.AddDays(1)) <= 0)
+                if (!string.IsNullOrEmpty(token) && expDate.CompareTo(DateTime.Now.AddDays(1)) <= 0)
                 {
                     try
                     {
@@ -244,6 +248,7 @@ namespace LorraVik.Core.Services
                         if (userData != null && userData.IsSuccess && userData.Data != null)
                         {
                             CrossSettings.Current.AddOrUpdateValue("UserData", userData.Data.Token);
+                            token = userData.Data.Token;
                             CrossSettings.Current.AddOrUpdateValue("UserExp", new DateTime(userData.Data.Exp).ToLocalTime());
                         }
                     }
@@ -316,7 +321,7 @@ namespace LorraVik.Core.Services
                 var token = CrossSettings.Current.GetValueOrDefault("UserData", null);
                 var expDate = CrossSettings.Current.GetValueOrDefault("UserExp", default(DateTime));
                 // Same one-day renewal window as Get.
-                if (expDate.CompareTo(DateTime.Now.AddDays(1)) <= 0)
+                if (!string.IsNullOrEmpty(token) && expDate.CompareTo(DateTime.Now.AddDays(1)) <= 0)
                 {
                     try
                     {
@@ -325,6 +330,7 @@ namespace LorraVik.Core.Services
                         if (userData != null && userData.IsSuccess && userData.Data != null)
                         {
                             CrossSettings.Current.AddOrUpdateValue("UserData", userData.Data.Token);
+                            token = userData.Data.Token;
                             CrossSettings.Current.AddOrUpdateValue("UserExp", new DateTime(userData.Data.Exp).ToLocalTime());
                         }
                     }
@@ -397,7 +403,7 @@ namespace LorraVik.Core.Services
                 var token = CrossSettings.Current.GetValueOrDefault("UserData", null);
                 var expDate = CrossSettings.Current.GetValueOrDefault("UserExp", default(DateTime));
                 // Same one-day renewal window as Get.
-                if (expDate.CompareTo(DateTime.Now.AddDays(1)) <= 0)
+                if (!string.IsNullOrEmpty(token) && expDate.CompareTo(DateTime.Now.AddDays(1)) <= 0)
                 {
                     try
                     {
@@ -406,6 +412,7 @@ namespace LorraVik.Core.Services
                         if (userData != null && userData.IsSuccess && userData.Data != null)
                         {
                             CrossSettings.Current.AddOrUpdateValue("UserData", userData.Data.Token);
+                            token = userData.Data.Token;
                             CrossSettings.Current.AddOrUpdateValue("UserExp", new DateTime(userData.Data.Exp).ToLocalTime());
                         }
                     }

@@ -163,12 +163,12 @@ namespace LorraVik.Core.ViewModels
 			SenderId = mCachingService.UserProfile.UserId;
 			FullName = mCachingService.UserProfile.FullName;
 
-			await GetData();
-
 			while (View == null)
 			{
 				await Task.Delay(200);
 			}
+
+			await GetData();
 
 			var userData = CrossSettings.Current.GetValueOrDefault<string>("UserData", null);
 

@@ -83,8 +83,9 @@ namespace LorraVik.Core.ViewModels
 				}
 			}
 
-			// Only a changed e-mail is assigned, so mail otherwise keeps its previous value, which
-			// is null on the first save.
+			// Only a changed e-mail and a confirmed password are sent; each is null otherwise.
+			mail = null;
+			password = null;
 			if (!Email.Equals(mCachingService.UserProfile.Email))
 			{
 				mail = Email;

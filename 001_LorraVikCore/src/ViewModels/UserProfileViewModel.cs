@@ -52,14 +52,21 @@ namespace LorraVik.Core.ViewModels
         public UserProfile Profile
         {
             get { return mProfile; }
-            // The two *Str properties are computed from Profile and have no setters, so their
-            // change is raised here together with Profile's.
+            // The *Str properties and the Has* flags are computed from Profile and have no setters,
+            // so their change is raised here together with Profile's.
             set
             {
                 mProfile = value;
                 RaisePropertyChanged(() => Profile);
                 RaisePropertyChanged(() => TypeOfAnimeFanStr);
                 RaisePropertyChanged(() => ReligionStr);
+                RaisePropertyChanged(() => HasFavoriteAnime);
+                RaisePropertyChanged(() => HasFavoriteCharacter);
+                RaisePropertyChanged(() => HasReligion);
+                RaisePropertyChanged(() => HasRace);
+                RaisePropertyChanged(() => HasTyeOfAnimeFan);
+                RaisePropertyChanged(() => HasFavoriteAnimeSong);
+                RaisePropertyChanged(() => HasHomeTown);
             }
         }
 
