@@ -1,7 +1,7 @@
 // Kept by hand here in place of the Resource.designer.cs that aapt generates in a Xamarin.Android
 // build: no aapt builds the resources under Resources/, so this class holds their ids. Add an entry
 // here for each new layout, view id, animation, drawable or attribute. Drawable popup_image keeps
-// 0x7f020099 (2130837657), the number MainView.ShowPopup passes to ImageDialog.
+// 0x7f020099 (2130837657), the number MainView.ShowPopup was first written with.
 
 namespace LorraVik.Droid
 {

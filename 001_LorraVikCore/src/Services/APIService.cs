@@ -509,11 +509,10 @@ namespace LorraVik.Core.Services
                         }
                     }
                 }
-                catch (Exception exInner)
+                catch (Exception)
                 {
                     // Any failure while reading or reporting the error body is dropped here, so
                     // HandleErrors itself never throws.
-                    var res = exInner.Message;
                 }
             }
         }

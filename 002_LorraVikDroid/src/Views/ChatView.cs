@@ -36,10 +36,10 @@ namespace LorraVik.Droid.Views
         /// </summary>
         public void Init()
         {
-			FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter("#66000000");
-			FindViewById(Resource.Id.btn_replies).SetButtonEffectByFilter("#66000000");
+			FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter();
+			FindViewById(Resource.Id.btn_replies).SetButtonEffectByFilter();
 			var btn = FindViewById(Resource.Id.btn_settings);
-			btn.SetButtonEffectByFilter("#66000000");
+			btn.SetButtonEffectByFilter();
 
 			btn.Click += (sender, args) => ViewModel.ShowMenuCommand.Execute();
 

@@ -18,8 +18,8 @@ namespace LorraVik.Droid.Views
         /// </summary>
         public void Init()
         {
-            FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter("#66000000");
-			FindViewById(Resource.Id.text1).SetButtonEffectByFilter("#66000000");
+            FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter();
+			FindViewById(Resource.Id.text1).SetButtonEffectByFilter();
         }
         protected override void OnViewModelSet()
         {

@@ -18,10 +18,10 @@ namespace LorraVik.Droid.Views
         /// </summary>
         public void Init()
         {
-			FindViewById(Resource.Id.btn_help).SetButtonEffectByFilter("#66000000");
-			FindViewById(Resource.Id.btn_login).SetButtonEffectByFilter("#66000000");
-			FindViewById(Resource.Id.btn_join_free).SetButtonEffectByFilter("#66000000");
-			FindViewById(Resource.Id.btn_privacy).SetButtonEffectByFilter("#66000000");
+			FindViewById(Resource.Id.btn_help).SetButtonEffectByFilter();
+			FindViewById(Resource.Id.btn_login).SetButtonEffectByFilter();
+			FindViewById(Resource.Id.btn_join_free).SetButtonEffectByFilter();
+			FindViewById(Resource.Id.btn_privacy).SetButtonEffectByFilter();
         }
         protected override void OnViewModelSet()
         {

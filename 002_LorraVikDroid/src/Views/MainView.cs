@@ -78,14 +78,14 @@ namespace LorraVik.Droid.Views
                         break;
                 }
             };
-            FindViewById(Resource.Id.btn_main_blue).SetButtonEffectByFilter("#66000000");
-            FindViewById(Resource.Id.btn_main_purple).SetButtonEffectByFilter("#66000000");
-            FindViewById(Resource.Id.btn_main_red).SetButtonEffectByFilter("#66000000");
-            FindViewById(Resource.Id.btn_main_gold).SetButtonEffectByFilter("#66000000");
-            FindViewById(Resource.Id.btn_main_star).SetButtonEffectByFilter("#66000000");
-            FindViewById(Resource.Id.btn_chat).SetButtonEffectByFilter("#66000000");
-            FindViewById(Resource.Id.btn_profile).SetButtonEffectByFilter("#66000000");
-            FindViewById(Resource.Id.btn_settings).SetButtonEffectByFilter("#66000000");
+            FindViewById(Resource.Id.btn_main_blue).SetButtonEffectByFilter();
+            FindViewById(Resource.Id.btn_main_purple).SetButtonEffectByFilter();
+            FindViewById(Resource.Id.btn_main_red).SetButtonEffectByFilter();
+            FindViewById(Resource.Id.btn_main_gold).SetButtonEffectByFilter();
+            FindViewById(Resource.Id.btn_main_star).SetButtonEffectByFilter();
+            FindViewById(Resource.Id.btn_chat).SetButtonEffectByFilter();
+            FindViewById(Resource.Id.btn_profile).SetButtonEffectByFilter();
+            FindViewById(Resource.Id.btn_settings).SetButtonEffectByFilter();
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace LorraVik.Droid.Views
             // background thread.
             RunOnUiThread(() =>
             {
-                var dialog = new ImageDialog(this, 2130837657, title, content, textButton, action);
+                var dialog = new ImageDialog(this, Resource.Drawable.popup_image, title, content, textButton, action);
 
                 dialog.Show();
             });

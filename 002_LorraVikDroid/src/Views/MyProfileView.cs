@@ -33,8 +33,8 @@ namespace LorraVik.Droid.Views
         /// </summary>
         public void Init()
         {
-			FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter("#66000000");
-			FindViewById(Resource.Id.btn_edit).SetButtonEffectByFilter("#66000000");
+			FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter();
+			FindViewById(Resource.Id.btn_edit).SetButtonEffectByFilter();
         }
 
         protected override void OnViewModelSet()

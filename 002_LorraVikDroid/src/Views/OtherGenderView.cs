@@ -22,8 +22,8 @@ namespace LorraVik.Droid.Views
         /// </summary>
         public void Init()
         {
-			FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter("#66000000");
-			FindViewById(Resource.Id.btn_next).SetButtonEffectByFilter("#66000000");
+			FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter();
+			FindViewById(Resource.Id.btn_next).SetButtonEffectByFilter();
         }
         protected override void OnViewModelSet()
         {

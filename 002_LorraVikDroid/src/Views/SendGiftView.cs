@@ -20,7 +20,7 @@ namespace LorraVik.Droid.Views
         /// </summary>
         public void Init()
         {
-            FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter("#66000000");
+            FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter();
         }
         protected override void OnViewModelSet()
         {

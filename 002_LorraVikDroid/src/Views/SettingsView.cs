@@ -18,9 +18,9 @@ namespace LorraVik.Droid.Views
         /// </summary>
         public void Init()
         {
-            FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter("#66000000");
-            FindViewById(Resource.Id.btn_discovery).SetButtonEffectByFilter("#66000000");
-			FindViewById(Resource.Id.btn_privacy).SetButtonEffectByFilter("#66000000");
+            FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter();
+            FindViewById(Resource.Id.btn_discovery).SetButtonEffectByFilter();
+			FindViewById(Resource.Id.btn_privacy).SetButtonEffectByFilter();
         }
         protected override void OnViewModelSet()
         {

@@ -14,8 +14,8 @@ namespace LorraVik.Droid.Views
     {
         public void Init()
         {
-			FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter("#66000000");
-			FindViewById(Resource.Id.btn_plus).SetButtonEffectByFilter("#66000000");
+			FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter();
+			FindViewById(Resource.Id.btn_plus).SetButtonEffectByFilter();
         }
 
         protected override void OnViewModelSet()

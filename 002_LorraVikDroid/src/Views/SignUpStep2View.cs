@@ -19,8 +19,8 @@ namespace LorraVik.Droid.Views
         /// </summary>
         public void Init()
         {
-			FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter("#66000000");
-			FindViewById(Resource.Id.btn_add).SetButtonEffectByFilter("#66000000");
+			FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter();
+			FindViewById(Resource.Id.btn_add).SetButtonEffectByFilter();
         }
         protected override void OnViewModelSet()
         {

@@ -14,11 +14,11 @@ namespace LorraVik.Droid.Views
     {
         public void Init()
         {
-            FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter("#66000000");
-            FindViewById(Resource.Id.btn_dislike).SetButtonEffectByFilter("#66000000");
-            FindViewById(Resource.Id.btn_like).SetButtonEffectByFilter("#66000000");
-            FindViewById(Resource.Id.btn_gift).SetButtonEffectByFilter("#66000000");
-            FindViewById(Resource.Id.btn_message).SetButtonEffectByFilter("#66000000");
+            FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter();
+            FindViewById(Resource.Id.btn_dislike).SetButtonEffectByFilter();
+            FindViewById(Resource.Id.btn_like).SetButtonEffectByFilter();
+            FindViewById(Resource.Id.btn_gift).SetButtonEffectByFilter();
+            FindViewById(Resource.Id.btn_message).SetButtonEffectByFilter();
         }
 
         protected override void OnViewModelSet()

@@ -16,8 +16,8 @@ namespace LorraVik.Droid.Views
         /// </summary>
         public void Init()
         {
-            FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter("#66000000");
-            FindViewById(Resource.Id.btn_start_trial).SetButtonEffectByFilter("#66000000");
+            FindViewById(Resource.Id.btn_back).SetButtonEffectByFilter();
+            FindViewById(Resource.Id.btn_start_trial).SetButtonEffectByFilter();
         }
 
         protected override void OnViewModelSet()
