@@ -63,9 +63,9 @@ namespace LorraVik.Device
 		{
 			foreach (var start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory(), Path.GetDirectoryName(source) })
 				for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
-					if (Directory.Exists(Path.Combine(dir.FullName, "002_LorraVikDroid")))
-						return Path.Combine(dir.FullName, "002_LorraVikDroid");
-			throw new DirectoryNotFoundException("002_LorraVikDroid");
+					if (Directory.Exists(Path.Combine(dir.FullName, "LorraVik.Droid")))
+						return Path.Combine(dir.FullName, "LorraVik.Droid");
+			throw new DirectoryNotFoundException("LorraVik.Droid");
 		}
 
 		// A new process: static state gone, the app started, then the network state applied again.
